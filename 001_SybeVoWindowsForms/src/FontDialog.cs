@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using net.geisswerks.OpenTypeUtils;
 using SybeVo.WMDevice.FontDialog;
 
 namespace SybeVo.Windows.Forms
