@@ -1,0 +1,198 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FontDialogRunner2;
+using SybeVo.Windows.Forms;
+using SybeVo.WMDevice.FontDialog;
+using Xunit;
+
+// The dialogs share one UI thread's forms and the current culture, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SybeVo.Windows.Forms.Tests
+{
+	/// <summary>
+	/// Reading font files: the folders searched and the names read.
+	/// </summary>
+	public class FontTests
+	{
+		internal const string DejaVu = "/usr/share/fonts/truetype/dejavu";
+		const string MicroHei = "/usr/share/fonts/truetype/wqy/wqy-microhei.ttc";
+
+		[Fact]
+		public void ReadFontIsTrueOnlyWhereTheFoldersHoldFonts()
+		{
+			string empty = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			Assert.True(new FontDialog { SearchPath = empty + ";" + DejaVu }.ReadFont());
+			Assert.False(new FontDialog { SearchPath = empty + ";" + empty + "/missing" }.ReadFont());
+		}
+
+		[Fact]
+		public void CollectionGivesEachFontItsNameInTheCurrentCulture()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+			OpenTypeFont[] fonts = new OpenTypeFontReader(MicroHei).Read();
+			Assert.Equal(new[]{"文泉驿微米黑", "文泉驿等宽微米黑"}, fonts.Select(f => f.CurrentCultureNameID.FullFontName));
+			Assert.Equal(new[]{"WenQuanYi Micro Hei", "WenQuanYi Micro Hei Mono"}, fonts.Select(f => f.DefaultNameID.FullFontName));
+			Assert.All(fonts, f => Assert.Equal(MicroHei, f.FontPath));
+		}
+
+		[Fact]
+		public void SingleFontInTheInvariantCultureHasTheDefaultNamesOnly()
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			OpenTypeFont font = Assert.Single(new OpenTypeFontReader(DejaVu + "/DejaVuSans.ttf").Read());
+			Assert.Equal("DejaVu Sans", font.DefaultNameID.FullFontName);
+			Assert.Equal("Book", font.DefaultNameID.SubFamilyName);
+			Assert.Equal("", font.CurrentCultureNameID.FullFontName);
+		}
+	}
+
+	/// <summary>
+	/// Choosing a font in the shown dialog, as the runner opens it.
+	/// </summary>
+	public class ChoosingTests
+	{
+		[Fact]
+		public void RunnerOpensTheDialogWithItsValuesShowsTheChoiceAndClosesOnOK()
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			Form1 runner = new Form1();
+			runner.Show();
+			Field<TextBox>(runner, "SearchPath").Text = FontTests.DejaVu;
+			Field<TextBox>(runner, "FontFileExt").Text = "DejaVuSans.ttf;DejaVuSans-Bold.ttf";
+			Field<CheckBox>(runner, "FontNameOnly").Checked = true;
+			bool sizeEnabled = true;
+			int messages = Answer(() => Field<MenuItem>(runner, "Dialog").PerformClick(), dialog =>
+			{
+				sizeEnabled = Field<TextBox>(dialog, "FontSize").Enabled;
+				Field<ComboBox>(dialog, "FontList").SelectedIndex = 1;
+				Field<ComboBox>(dialog, "FontStyleList").SelectedIndex = 2;
+				Field<TextBox>(dialog, "FontSize").Text = "12";
+				dialog.Menu.MenuItems[0].PerformClick();
+			});
+
+			Assert.Equal(1, messages);
+			Assert.False(sizeEnabled);
+			Assert.Equal("007f", Field<TextBox>(runner, "LCIDText").Text);
+			Assert.Equal("DejaVu Sans Bold:DejaVu Sans", Field<TextBox>(runner, "FontName").Text);
+			Assert.Equal(FontTests.DejaVu + "/DejaVuSans-Bold.ttf", Field<TextBox>(runner, "FontPath").Text);
+			System.Drawing.Font sample = Field<Label>(runner, "FontSample").Font;
+			Assert.Equal(12f, sample.Size);
+			Assert.True(sample.Italic && !sample.Bold);
+
+			Field<MenuItem>(runner, "MenuExit").PerformClick();
+			Assert.True(runner.IsDisposed);
+		}
+
+		[Fact]
+		public void SizeThatIsNoNumberRefusesSelectAndCancelLeavesTheResults()
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			FontDialog fd = new FontDialog { SearchPath = FontTests.DejaVu, FontFileExt = "DejaVuSans.ttf" };
+			DialogResult result = DialogResult.None;
+			int calls = 0;
+			// Select with a bad size first, then Cancel with a good one.
+			int messages = Answer(() => result = fd.ShowDialog(), dialog =>
+			{
+				Field<TextBox>(dialog, "FontSize").Text = calls == 0 ? "ten" : "12";
+				dialog.Menu.MenuItems[calls++].PerformClick();
+			});
+
+			Assert.Equal(1, messages);
+			Assert.Equal(2, calls);
+			Assert.Equal(DialogResult.Cancel, result);
+			Assert.Null(fd.SelectedFont);
+			Assert.Null(fd.FontNameID);
+			Assert.Equal("", fd.FontName);
+			Assert.Equal("", fd.FontPath);
+		}
+
+		/// <summary>
+		/// Runs a modal call while a timer answers the forms it opens: a message box is closed and
+		/// counted, and a dialog that lists its fonts is handed to answer. After 10 seconds every
+		/// form is closed, so that a dialog that never lists its fonts fails the test.
+		/// </summary>
+		static int Answer(Action modal, Action<FontDialog> answer)
+		{
+			int messages = 0, ticks = 0;
+			using (Timer timer = new Timer())
+			{
+				timer.Interval = 200;
+				timer.Tick += delegate
+				{
+					Form[] forms = Application.OpenForms.Cast<Form>().ToArray();
+					Form message = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+					FontDialog dialog = forms.OfType<FontDialog>().FirstOrDefault(f => f.Visible && Field<ComboBox>(f, "FontList").Items.Count > 0);
+					if (++ticks > 50)
+					{
+						Array.ForEach(forms, f => f.Close());
+					}
+					else if (message != null)
+					{
+						messages++;
+						message.Close();
+					}
+					else if (dialog != null)
+					{
+						// Posted, so that a message box the answer opens runs its loop outside this tick.
+						dialog.BeginInvoke(answer, dialog);
+					}
+				};
+				timer.Start();
+				modal();
+			}
+			return messages;
+		}
+
+		static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+	}
+
+	/// <summary>
+	/// The dialog's strings: a MUI file for the current culture, else the device's tables.
+	/// </summary>
+	public class StringTests
+	{
+		[Fact]
+		public void MuiForTheCultureGivesAllStrings()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Assert.Equal(new[]{"Abbrechen", "Schriftart", "Auswahl", "Schriftgrad", "Standard", "Fett", "Kursiv", "Fett Kursiv",
+				"Unterstrichen", "Durchgestrichen", "AaBbYyZz", "Schriftarten nicht lesbar", "Der Schriftgrad muss eine Zahl sein."},
+				Strings(new LoadString(PlatformInfo.Platform.Unknown, PlatformInfo.OSEdition.Unknown)));
+			Assert.Equal("Schriftart", new FontDialog().Text);
+		}
+
+		[Fact]
+		public void MuiMissingAStringLeavesEveryDefault()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			LoadString ls = new LoadString(PlatformInfo.Platform.Unknown, PlatformInfo.OSEdition.Unknown);
+			Assert.Equal(new[]{"Cancel", "Font"}, Strings(ls).Take(2));
+		}
+
+		[Theory]
+		[InlineData("PPC2003SE", "Abbruch")]
+		[InlineData("WM2005", "Abbrechen")]
+		public void PocketPCTablesReadTheDeviceFiles(string edition, string cancel)
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			LoadString ls = new LoadString(PlatformInfo.Platform.PocketPC, (PlatformInfo.OSEdition)Enum.Parse(typeof(PlatformInfo.OSEdition), edition));
+			Assert.Equal(new[]{cancel, "Schriftart", "Auswahl", "Schriftgrad", "Standard", "Fett", "Kursiv", "Fett Kursiv",
+				"Unterstrichen", "Strikethrough", "Beispiel", "Schriftarten nicht lesbar", "Der Schriftgrad muss eine Zahl sein."},
+				Strings(ls));
+		}
+
+		static string[] Strings(LoadString ls)
+		{
+			return new[]{ls.Cancel, ls.Font, ls.Select, ls.Size, ls.Regular, ls.Bold, ls.Italic, ls.BoldItalic,
+				ls.Underline, ls.Strikethrough, ls.FontPreview, ls.FontReadError, ls.FontSizeError};
+		}
+	}
+}
