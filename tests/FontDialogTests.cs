@@ -93,19 +93,28 @@ namespace SybeVo.Windows.Forms.Tests
 		{
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			FontDialog fd = new FontDialog { SearchPath = FontTests.DejaVu, FontFileExt = "DejaVuSans.ttf" };
+			System.Drawing.Font font = fd.SelectedFont = new System.Drawing.Font("DejaVu Sans", 10f);
 			DialogResult result = DialogResult.None;
 			int calls = 0;
+			string kept = null;
 			// Select with a bad size first, then Cancel with a good one.
 			int messages = Answer(() => result = fd.ShowDialog(), dialog =>
 			{
+				if (calls == 1)
+				{
+					// The device activates the dialog again once the message box closes.
+					typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[]{EventArgs.Empty});
+					kept = Field<TextBox>(dialog, "FontSize").Text;
+				}
 				Field<TextBox>(dialog, "FontSize").Text = calls == 0 ? "ten" : "12";
 				dialog.Menu.MenuItems[calls++].PerformClick();
 			});
 
 			Assert.Equal(1, messages);
 			Assert.Equal(2, calls);
+			Assert.Equal("ten", kept);
 			Assert.Equal(DialogResult.Cancel, result);
-			Assert.Null(fd.SelectedFont);
+			Assert.Same(font, fd.SelectedFont);
 			Assert.Null(fd.FontNameID);
 			Assert.Equal("", fd.FontName);
 			Assert.Equal("", fd.FontPath);

@@ -39,6 +39,7 @@ namespace SybeVo.Windows.Forms
 		private List<FileInfo> FontFileInfo = new List<FileInfo>();
 		private List<OpenTypeFont> FontFiles = new List<OpenTypeFont>();
 		private List<NameID> FontNameIDs = new List<NameID>();
+		private bool FontListSet;
 
 		/// <summary>
 		/// Default Constructor
@@ -243,8 +244,7 @@ namespace SybeVo.Windows.Forms
 
 			ChangeFormState();
 
-			// Fonts are read only on the first activation; later activations reuse the parsed list
-			// and only reselect from SelectedFont.
+			// Fonts are read only on the first activation; later activations reuse the parsed list.
 			if (FontFiles.Count < 1)
 			{
 				if (!ReadFont())
@@ -258,8 +258,11 @@ namespace SybeVo.Windows.Forms
 			}
 
 			// Runs after ReadFont so FontList already holds entries; with a null font it selects
-			// the first entry and leaves size and style at the designer defaults.
-			SetFontList(SelectedFont);
+			// the first entry and leaves size and style at the designer defaults. Only the first
+			// activation of each showing selects, so a later one keeps the user's choice.
+			if (!FontListSet)
+				SetFontList(SelectedFont);
+			FontListSet = true;
 
 			Cursor.Current = System.Windows.Forms.Cursors.Default;
 		}
@@ -350,6 +353,8 @@ namespace SybeVo.Windows.Forms
 				e.Cancel = true;
 			}
 			}
+			// Showing the dialog again selects from SelectedFont anew.
+			FontListSet = e.Cancel;
 		}
 
 		/// <summary>
