@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using FontDialogRunner2;
 using SybeVo.Windows.Forms;
@@ -48,6 +50,25 @@ namespace SybeVo.Windows.Forms.Tests
 			Assert.Equal("DejaVu Sans", font.DefaultNameID.FullFontName);
 			Assert.Equal("Book", font.DefaultNameID.SubFamilyName);
 			Assert.Equal("", font.CurrentCultureNameID.FullFontName);
+		}
+
+		[Fact]
+		public void SymbolFontNamesAreReadAsUtf16()
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			// A symbol font with one table, "name", at 28, holding one full name for platform 3,
+			// encoding 0, language 0409.
+			byte[] text = Encoding.BigEndianUnicode.GetBytes("Symbol Test");
+			List<byte> bytes = new List<byte>();
+			Action<int[]> words = ws => Array.ForEach(ws, w => bytes.AddRange(new[]{(byte)(w >> 8), (byte)w}));
+			words(new[]{1, 0, 1, 16, 0, 0});
+			bytes.AddRange(Encoding.ASCII.GetBytes("name"));
+			words(new[]{0, 0, 0, 28, 0, 18 + text.Length, 0, 1, 18, 3, 0, 0x0409, 4, text.Length, 0});
+			bytes.AddRange(text);
+			string path = Path.GetTempFileName();
+			File.WriteAllBytes(path, bytes.ToArray());
+			OpenTypeFont font = Assert.Single(new OpenTypeFontReader(path).Read());
+			Assert.Equal("Symbol Test", font.CurrentCultureNameID.FullFontName);
 		}
 	}
 

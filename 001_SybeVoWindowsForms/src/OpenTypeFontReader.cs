@@ -396,9 +396,9 @@ namespace SybeVo.Windows.Forms
 			// and record offset 12, the read begins at 1090.
 			fs.Seek(TableDirectories["name"].Offset + NamingTable.StorageOffset + nr.StringOffset, SeekOrigin.Begin);
 			byte[] array = br.ReadBytes(nr.StringLength);
-			// Platforms 0 and 3/1 store UTF-16 big-endian text, so each character takes 2 bytes of
-			// StringLength; platform 2 is read as ASCII and every other case falls back to the
-			// system ANSI code page.
+			// Platforms 0, 3/0 (symbol), 3/1 and 3/10 store UTF-16 big-endian text, so each
+			// character takes 2 bytes of StringLength; platform 2 is read as ASCII and every other
+			// case falls back to the system ANSI code page.
 			if ( nr.PlatformID == 0 )
 			{
 				nr.Value = Encoding.BigEndianUnicode.GetString(array, 0, array.Length);
@@ -407,7 +407,7 @@ namespace SybeVo.Windows.Forms
 			{
                 nr.Value = Encoding.ASCII.GetString(array, 0, array.Length);
 			}
-            else if (nr.PlatformID == 3 && nr.EncodingID == 1)
+            else if (nr.PlatformID == 3 && (nr.EncodingID == 0 || nr.EncodingID == 1 || nr.EncodingID == 10))
 			{
                 nr.Value = Encoding.BigEndianUnicode.GetString(array, 0, array.Length);
 			}
