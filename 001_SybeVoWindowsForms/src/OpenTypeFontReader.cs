@@ -191,7 +191,7 @@ namespace SybeVo.Windows.Forms
         }
         
         /// <summary>
-        /// Returns one font for each entry in the collection header, in header order.
+        /// Returns one font for each readable entry in the collection header, in header order.
         /// </summary>
         OpenTypeFont[] ReadTTC()
         {
@@ -201,9 +201,9 @@ namespace SybeVo.Windows.Forms
             for (long i = 0; i < ttcHeader.OffsetTable.Length; i++)
             {
                 OpenTypeFont ttf = new OpenTypeFont();
-                ttf.Read(File, ttcHeader.OffsetTable[i]);
-                // GetNameID runs even when Read returned false, so a bad font in a collection can
-                // throw here instead of being skipped.
+                // A font whose tables cannot be read is skipped.
+                if (!ttf.Read(File, ttcHeader.OffsetTable[i]))
+                    continue;
                 ttf.GetNameID( File );
                 fonts.Add(ttf);
             }
@@ -243,15 +243,17 @@ namespace SybeVo.Windows.Forms
         }
 
         /// <summary>
-        /// A single font file always yields an array with exactly one element.
+        /// A single font file yields one element, or none when its tables cannot be read.
         /// </summary>
         OpenTypeFont[] ReadTTF()
         {
             List<OpenTypeFont> fonts = new List<OpenTypeFont>(); 
             OpenTypeFont ttf = new OpenTypeFont();
-            ttf.Read(File);
-            ttf.GetNameID(File);
-            fonts.Add(ttf);
+            if (ttf.Read(File))
+            {
+                ttf.GetNameID(File);
+                fonts.Add(ttf);
+            }
 
             return fonts.ToArray();
         }
