@@ -756,10 +756,14 @@ namespace SybeVo.Windows.Forms
 		private void PreviewFont()
 		{
 			// Any exception is ignored so typing an incomplete or non-numeric size leaves the last
-			// good preview in place.
+			// good preview in place. The font replaced is disposed, unless the label still kept it
+			// (a new font equal to it is not taken) or inherited it from the form.
 			try
 			{
+				Font previous = FontPreview.Font;
 				FontPreview.Font = GetSelectedFont();
+				if (FontPreview.Font != previous && previous != this.Font)
+					previous.Dispose();
 			}
 			catch
 			{}
