@@ -370,9 +370,9 @@ namespace SybeVo.Windows.Forms
 		/// </summary>
 		private void SetForm()
 		{
-			int width, hight, side;
+			int width, height, side;
 			width = this.ClientSize.Width;
-			hight = this.ClientSize.Height;
+			height = this.ClientSize.Height;
 			// The left margin of the first label is reused as the gap on every side, so the layout
 			// stays symmetric when the width changes.
 			side = FontListLabel.Left;
@@ -387,7 +387,7 @@ namespace SybeVo.Windows.Forms
 			Underline.Size = new Size(width - Underline.Left - side, Underline.Height);
 			// The preview keeps its left offset on both sides and the top label offset as its
 			// bottom margin.
-			FontPreview.Size = new Size(width - FontPreview.Left - FontPreview.Left, hight - FontPreview.Top - FontListLabel.Top);
+			FontPreview.Size = new Size(width - FontPreview.Left - FontPreview.Left, height - FontPreview.Top - FontListLabel.Top);
 		}
 
 		/// <summary>
@@ -717,12 +717,11 @@ namespace SybeVo.Windows.Forms
 				FontFiles.AddRange(reader.Read());
 			}
 			// Sorts by full name from the default name record, falling back to the current-culture
-			// name when it is empty; the parameter names are swapped, but the returned order is
-			// still ascending.
-			FontFiles.Sort(delegate(OpenTypeFont right, OpenTypeFont left) {
+			// name when it is empty, in ascending order.
+			FontFiles.Sort(delegate(OpenTypeFont left, OpenTypeFont right) {
 				string leftFontName = left.DefaultNameID.FullFontName.Equals(string.Empty) ? left.CurrentCultureNameID.FullFontName: left.DefaultNameID.FullFontName;
 				string rightFontName = right.DefaultNameID.FullFontName.Equals(string.Empty) ? right.CurrentCultureNameID.FullFontName: right.DefaultNameID.FullFontName;
-				return rightFontName.CompareTo(leftFontName);
+				return leftFontName.CompareTo(rightFontName);
 			});
 		}
 
